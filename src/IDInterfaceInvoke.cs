@@ -57,7 +57,7 @@ namespace IdValroRen
                         File.Delete(strbmp);
                     }
 
-                    using (FileStream fs = new FileStream(Environment.CurrentDirectory + "\\wz.txt", FileMode.OpenOrCreate))
+                    using (FileStream fs = new FileStream(Path.Combine(Environment.CurrentDirectory, "wz.txt"), FileMode.OpenOrCreate))
                     {
                         fs.Read(data, 0, data.Length);
                         fs.Close();
