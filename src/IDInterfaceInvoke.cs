@@ -47,6 +47,7 @@ namespace IdValroRen
                         Comm.IValroRen.CloseComm();
                         throw new Exception("身份证阅读器读取基本信息失败！");
                     }
+                    Comm.IValroRen.CloseComm();
                     string strbmp = System.AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "ZP.bmp";//照片路径文件
                     System.IO.FileInfo fileinfo = new System.IO.FileInfo(strbmp);
                     // The photo file is deleted after reading so a later read cannot return the
@@ -57,9 +58,9 @@ namespace IdValroRen
                         File.Delete(strbmp);
                     }
 
-                    using (FileStream fs = new FileStream(Path.Combine(Environment.CurrentDirectory, "wz.txt"), FileMode.OpenOrCreate))
+                    using (FileStream fs = new FileStream(Path.Combine(Environment.CurrentDirectory, "wz.txt"), FileMode.Open))
                     {
-                        fs.Read(data, 0, data.Length);
+                        fs.ReadExactly(data, 0, data.Length);
                         fs.Close();
                     }
                     // The text file holds UTF-16 big-endian, two bytes per character, so 256 bytes
@@ -94,7 +95,6 @@ namespace IdValroRen
                     #endregion
                     ht = htdata;
                 }
-                Comm.IValroRen.CloseComm();
                 return "Success";
             }
         }
