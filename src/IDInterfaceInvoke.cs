@@ -76,7 +76,7 @@ namespace IdValroRen
                     string ND = strinfo.Substring(16, 2).Trim();
                     string csrq = strinfo.Substring(18, 8).Trim();
                     string address = strinfo.Substring(26, 35).Trim();
-                    string CertNo = strinfo.Substring(61, 18).Trim().ToString();
+                    string CertNo = strinfo.Substring(61, 18).Trim();
                     string Organization = strinfo.Substring(79, 15).Trim();
                     string QianSanDate = strinfo.Substring(94, 8).Trim();
                     string QianbanDate = strinfo.Substring(102, 8).Trim();
