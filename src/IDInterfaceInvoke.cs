@@ -48,11 +48,10 @@ namespace IdValroRen
                         throw new Exception("身份证阅读器读取基本信息失败！");
                     }
                     Comm.IValroRen.CloseComm();
-                    string strbmp = System.AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "ZP.bmp";//照片路径文件
-                    System.IO.FileInfo fileinfo = new System.IO.FileInfo(strbmp);
+                    string strbmp = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "ZP.bmp";//照片路径文件
                     // The photo file is deleted after reading so a later read cannot return the
                     // previous holder's photo; if it is missing, Photo is stored as null.
-                    if (fileinfo.Exists)
+                    if (File.Exists(strbmp))
                     {
                         PhotoByte = File.ReadAllBytes(strbmp);
                         File.Delete(strbmp);
