@@ -42,12 +42,11 @@ namespace IdValroRen
                 {
                     byte[] PhotoByte = null;
                     int flag = Comm.IValroRen.Read_Content(1);
+                    Comm.IValroRen.CloseComm();
                     if (flag != 1)
                     {
-                        Comm.IValroRen.CloseComm();
                         throw new Exception("身份证阅读器读取基本信息失败！");
                     }
-                    Comm.IValroRen.CloseComm();
                     string strbmp = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "ZP.bmp";//照片路径文件
                     // The photo file is deleted after reading so a later read cannot return the
                     // previous holder's photo; if it is missing, Photo is stored as null.
